@@ -1,0 +1,61 @@
+using UnityEngine;
+
+public class GameUI : MonoBehaviour 
+{
+		public void Create_Map()
+		{
+				Create_Popup("Popup_Map");
+		}
+		
+		public void Create_Info()
+		{
+				Create_Popup("Popup_Info");
+		}
+		
+		public void Create_Notice()
+		{
+				Create_Popup("Popup_Point");
+		}
+				
+		public void Create_Report()
+		{
+				Create_Popup("Popup_Player_List");
+		}
+		
+		public void Create_PVP_Ranking()
+		{
+				Create_Popup("Popup_PVP_Ranking_List");
+		}
+		
+		private void Create_Popup(string popup)
+		{
+				GameObject _Popup = GameObject.FindWithTag(popup);
+				Debug.Log("_Popup: " + _Popup);
+				if(_Popup)
+				{
+						return;
+				}
+					
+				GameObject _PlayerObj = GameObject.FindWithTag("Player");
+				if(_PlayerObj == null)
+				{
+						return;
+				}
+				
+				_PlayerObj.SendMessage("AttackOFF", SendMessageOptions.DontRequireReceiver);
+				
+				GameObject _prefab = Instantiate(Resources.Load(popup), Vector3.zero, Quaternion.identity) as GameObject;
+				Debug.Log("_prefab " + _prefab);
+				NGUITools.AddChild_NoCreateObject(HUDRoot_Popup.go, _prefab);
+				
+				UIJoystick _Joystick = GameObject.FindWithTag("NGUI_JOYSTICK").GetComponent<UIJoystick>();
+				_Joystick.ResetJoystick();
+				
+				Camera.main.SendMessage("CharacterHUD_SetOnOff", false, SendMessageOptions.DontRequireReceiver);
+				
+				if (Admob.bannerView != null)
+				{
+						Admob.bannerView.Hide();
+				}
+		}
+}

@@ -1,0 +1,53 @@
+using UnityEngine;
+using System.Collections;
+using System;
+using System.Xml;
+
+public class LoadXML : MonoBehaviour
+{		
+		void Start()
+		{
+				Debug.Log("NETWORK: " + PlayerPrefs.GetInt("NETWORK"));
+				if(PlayerPrefs.GetInt("NETWORK")== 0)
+				{
+						return;
+				}
+				
+				StartCoroutine("StartLoadXML");
+		}
+		
+		IEnumerator StartLoadXML()		
+		{
+				string url = "http://www.game-server.example/LifeOfBlackTiger/Info/ServerInfo.xml";
+				
+				WWW www = new WWW( url );
+                yield return www;
+				
+				if(www.error == null)
+				{						
+						XmlDocument xmlDoc = new XmlDocument();
+						xmlDoc.XmlResolver = null;
+						xmlDoc.LoadXml(www.text.Trim());		
+						
+						XmlNodeList levelsList = xmlDoc.GetElementsByTagName("ROOM"); //item의 갯수만큼 반복
+						foreach (XmlNode levelInfo in levelsList)
+						{
+								XmlNodeList levelcontent = levelInfo.ChildNodes;
+								foreach (XmlNode levelsItens in levelcontent)
+								{
+										if(levelsItens.Name == "COUNT")
+										{
+												int count = Convert.ToInt16(levelsItens.InnerText);
+												PlayerPrefs.SetInt("ROOM COUNT", count);
+												Debug.Log("ROOM COUNT: " + count);
+												yield break;
+										}
+								}
+						}
+				}
+				else
+				{
+						Debug.Log("ERROR: "+www.error);
+				}
+		}
+}
