@@ -5,6 +5,8 @@ using System.Xml;
 
 public class LoadXML : MonoBehaviour
 {		
+		public string url = "http://www.game-server.example/LifeOfBlackTiger/Info/ServerInfo.xml";
+		
 		void Start()
 		{
 				Debug.Log("NETWORK: " + PlayerPrefs.GetInt("NETWORK"));
@@ -18,8 +20,6 @@ public class LoadXML : MonoBehaviour
 		
 		IEnumerator StartLoadXML()		
 		{
-				string url = "http://www.game-server.example/LifeOfBlackTiger/Info/ServerInfo.xml";
-				
 				WWW www = new WWW( url );
                 yield return www;
 				

@@ -17,6 +17,8 @@ public class Load_Server_Info : MonoBehaviour
 		public bool end_flag;
 		public bool Popup_Server_flag = false;
 		
+		public string url = "http://www.game-server.example/Dinos_Online/Dinos_Online_ServerInfo.xml";
+		
 		void Start()
 		{		
 				if(Application.platform != RuntimePlatform.Android && 
@@ -42,8 +44,6 @@ public class Load_Server_Info : MonoBehaviour
 
 		IEnumerator StartLoadXML()
 		{
-				string url = "http://www.game-server.example/Dinos_Online/Dinos_Online_ServerInfo.xml";
-				
 				WWW www = new WWW( url );
                 yield return www;
 				
