@@ -176,8 +176,13 @@ public class HackSearch : MonoBehaviour
 	[PunRPC]
 	void Net_Rcv_Player_Data(PhotonPlayer player, string _USER_ID, int _EFFECT_WOLF_FIRE, 
 			int _PLAYER_GRADE, int level_attack, int level_defence, int level_move, int level_strength, int honor, string deviceUniqueIdentifier,
-			float REPORT_HACK, string PLAYER_START_TIME)
+			float REPORT_HACK, string PLAYER_START_TIME, PhotonMessageInfo info)
 	{				
+			if(player != info.sender)
+			{
+					return;
+			}
+			
 			Debug.Log( "_USER_ID: " + _USER_ID +
 					" / PAYMENT: " + _EFFECT_WOLF_FIRE + 
 					" / PLAYER_GRADE: " +_PLAYER_GRADE + 
@@ -274,15 +279,25 @@ public class HackSearch : MonoBehaviour
 	}
 	
 	[PunRPC]
-	void Net_Player_Quit()
+	void Net_Player_Quit(PhotonMessageInfo info)
 	{
+			if(info.sender.isMasterClient == false)
+			{
+					return;
+			}
+			
 			ObscuredPrefs.SetInt("PASS", 1);
 			Application.Quit();
 	}
 	
 	[PunRPC]
-	void Net_Player_UnHack()
+	void Net_Player_UnHack(PhotonMessageInfo info)
 	{
+			if(info.sender.isMasterClient == false)
+			{
+					return;
+			}
+			
 			ObscuredPrefs.SetInt("PASS", 0);
 	}
 	

@@ -5,7 +5,7 @@ using System.Xml;
 
 public class LoadXML : MonoBehaviour
 {		
-		public string url = "http://www.game-server.example/LifeOfBlackTiger/Info/ServerInfo.xml";
+		public string url = "https://www.game-server.example/LifeOfBlackTiger/Info/ServerInfo.xml";
 		
 		void Start()
 		{

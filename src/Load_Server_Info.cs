@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Xml;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class Load_Server_Info : MonoBehaviour 
@@ -17,7 +18,7 @@ public class Load_Server_Info : MonoBehaviour
 		public bool end_flag;
 		public bool Popup_Server_flag = false;
 		
-		public string url = "http://www.game-server.example/Dinos_Online/Dinos_Online_ServerInfo.xml";
+		public string url = "https://www.game-server.example/Dinos_Online/Dinos_Online_ServerInfo.xml";
 		
 		void Start()
 		{		
@@ -70,7 +71,7 @@ public class Load_Server_Info : MonoBehaviour
 								{
 										if(levelsItens.Name == "SERVER_VERSION_ANDROID")
 										{
-												float server_version_android = Convert.ToSingle(levelsItens.InnerText);
+												float server_version_android = Convert.ToSingle(levelsItens.InnerText, CultureInfo.InvariantCulture);
 												Debug.Log("SERVER_VERSION_ANDROID: " + server_version_android);
 												if(Application.platform == RuntimePlatform.Android && server_version_android > SERVER_VERSION_ANDROID)
 												{					
@@ -79,7 +80,7 @@ public class Load_Server_Info : MonoBehaviour
 										}											
 										else if(levelsItens.Name == "SERVER_VERSION_IOS")
 										{
-												float server_version_ios = Convert.ToSingle(levelsItens.InnerText);
+												float server_version_ios = Convert.ToSingle(levelsItens.InnerText, CultureInfo.InvariantCulture);
 												Debug.Log("SERVER_VERSION_IOS: " + server_version_ios);
 												if(Application.platform == RuntimePlatform.IPhonePlayer && server_version_ios > SERVER_VERSION_IOS)
 												{																											

@@ -1,6 +1,7 @@
-// Stand-in for Photon PUN: a room in this one process, which is its only player and its master client.
+// Stand-in for Photon PUN: a room in this one process, which is its only player and, while isMasterClient holds, its master client.
 // This process stands for every player in the room, so an RPC to others or to a player lands here.
 using System;
+using System.Linq;
 using UnityEngine;
 
 public class PunRPC : Attribute
@@ -18,9 +19,25 @@ public class PhotonPlayer
 		this.name = name;
 	}
 	
+	// Only the local player can be this room's master client.
+	public bool isMasterClient
+	{
+		get { return this == PhotonNetwork.player && PhotonNetwork.isMasterClient; }
+	}
+	
 	public override string ToString()
 	{
 		return name;
+	}
+}
+
+public class PhotonMessageInfo
+{
+	public PhotonPlayer sender;
+	
+	public PhotonMessageInfo(PhotonPlayer sender)
+	{
+		this.sender = sender;
 	}
 }
 
@@ -57,9 +74,13 @@ public class PhotonView : MonoBehaviour
 		Call(methodName, parameters);
 	}
 	
+	// A receiver whose last parameter is a PhotonMessageInfo gets one too, sent by the local player.
 	void Call(string methodName, object[] parameters)
 	{
-		if(gameObject.Call(methodName, parameters, method => method.IsDefined(typeof(PunRPC), false)) == 0)
+		object[] withInfo = parameters.Append(new PhotonMessageInfo(PhotonNetwork.player)).ToArray();
+		if(gameObject.Call(methodName, parameters, method => method.IsDefined(typeof(PunRPC), false))
+			+ gameObject.Call(methodName, withInfo, method => method.IsDefined(typeof(PunRPC), false)
+				&& method.GetParameters().Last().ParameterType == typeof(PhotonMessageInfo)) == 0)
 		{
 			Debug.Log("RPC " + methodName + " has no [PunRPC] receiver on " + gameObject.name);
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -20,6 +21,7 @@ public class ScriptTests
 		Application.platform = RuntimePlatform.Android;
 		Application.quitRequested = false;
 		Admob.bannerView = null;
+		PhotonNetwork.isMasterClient = true;
 	}
 	
 	static void Start(string url)
@@ -195,6 +197,14 @@ public class ScriptTests
 		Host.Frame("Search_Player_Set_Hack");
 		Assert.True(Application.quitRequested);
 		Assert.Equal(1, ObscuredPrefs.GetInt("PASS"));
+		
+		// Only the master client's quit and unhack are taken.
+		PhotonNetwork.isMasterClient = false;
+		Application.quitRequested = false;
+		Host.Frame("Search_Player_Set_UnHack");
+		Host.Frame("Search_Player_Set_Hack");
+		Assert.False(Application.quitRequested);
+		Assert.Equal(1, ObscuredPrefs.GetInt("PASS"));
 	}
 	
 	[Theory]
@@ -270,6 +280,14 @@ public class ScriptTests
 		Start(Serve("<INFO><FORCE_ONLINE><SERVER_VERSION_ANDROID>" + android + "</SERVER_VERSION_ANDROID><SERVER_VERSION_IOS>" + ios + "</SERVER_VERSION_IOS></FORCE_ONLINE></INFO>"));
 		Assert.Equal(popup, Find<Load_Server_Info>().Popup_Server_flag);
 		Assert.Equal(popup, Popup("Popup_Server") && Popup("Popup_Server").transform.parent == HUDRoot_Popup.go.transform);
+	}
+	
+	[Fact]
+	public void LoadServerInfoReadsDottedVersionsWhereTheDecimalMarkIsAComma()
+	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Start(serverInfo);
+		Assert.False(Find<Load_Server_Info>().Popup_Server_flag);
 	}
 	
 	[Fact]
