@@ -63,7 +63,6 @@ public class Load_Server_Info : MonoBehaviour
 						}
 
 						XmlNodeList levelsList = xmlDoc.GetElementsByTagName("FORCE_ONLINE"); //item의 갯수만큼 반복
-						int count = 0;
 						foreach (XmlNode levelInfo in levelsList)
 						{
 								XmlNodeList levelcontent = levelInfo.ChildNodes;
