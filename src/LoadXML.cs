@@ -29,15 +29,14 @@ public class LoadXML : MonoBehaviour
 						xmlDoc.XmlResolver = null;
 						xmlDoc.LoadXml(www.text.Trim());		
 						
-						XmlNodeList levelsList = xmlDoc.GetElementsByTagName("ROOM"); //item의 갯수만큼 반복
-						foreach (XmlNode levelInfo in levelsList)
+						XmlNodeList infoList = xmlDoc.GetElementsByTagName("ROOM"); //item의 갯수만큼 반복
+						foreach (XmlNode info in infoList)
 						{
-								XmlNodeList levelcontent = levelInfo.ChildNodes;
-								foreach (XmlNode levelsItens in levelcontent)
+								foreach (XmlNode infoItem in info.ChildNodes)
 								{
-										if(levelsItens.Name == "COUNT")
+										if(infoItem.Name == "COUNT")
 										{
-												int count = Convert.ToInt16(levelsItens.InnerText);
+												int count = Convert.ToInt16(infoItem.InnerText);
 												PlayerPrefs.SetInt("ROOM COUNT", count);
 												Debug.Log("ROOM COUNT: " + count);
 												yield break;

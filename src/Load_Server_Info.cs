@@ -62,24 +62,23 @@ public class Load_Server_Info : MonoBehaviour
 								Debug.Log("StartLoadXML Error: " + e);
 						}
 
-						XmlNodeList levelsList = xmlDoc.GetElementsByTagName("FORCE_ONLINE"); //item의 갯수만큼 반복
-						foreach (XmlNode levelInfo in levelsList)
+						XmlNodeList infoList = xmlDoc.GetElementsByTagName("FORCE_ONLINE"); //item의 갯수만큼 반복
+						foreach (XmlNode info in infoList)
 						{
-								XmlNodeList levelcontent = levelInfo.ChildNodes;
-								foreach (XmlNode levelsItens in levelcontent)
+								foreach (XmlNode infoItem in info.ChildNodes)
 								{
-										if(levelsItens.Name == "SERVER_VERSION_ANDROID")
+										if(infoItem.Name == "SERVER_VERSION_ANDROID")
 										{
-												float server_version_android = Convert.ToSingle(levelsItens.InnerText, CultureInfo.InvariantCulture);
+												float server_version_android = Convert.ToSingle(infoItem.InnerText, CultureInfo.InvariantCulture);
 												Debug.Log("SERVER_VERSION_ANDROID: " + server_version_android);
 												if(Application.platform == RuntimePlatform.Android && server_version_android > SERVER_VERSION_ANDROID)
 												{					
 														Popup_Update();
 												}
 										}											
-										else if(levelsItens.Name == "SERVER_VERSION_IOS")
+										else if(infoItem.Name == "SERVER_VERSION_IOS")
 										{
-												float server_version_ios = Convert.ToSingle(levelsItens.InnerText, CultureInfo.InvariantCulture);
+												float server_version_ios = Convert.ToSingle(infoItem.InnerText, CultureInfo.InvariantCulture);
 												Debug.Log("SERVER_VERSION_IOS: " + server_version_ios);
 												if(Application.platform == RuntimePlatform.IPhonePlayer && server_version_ios > SERVER_VERSION_IOS)
 												{																											
@@ -87,64 +86,64 @@ public class Load_Server_Info : MonoBehaviour
 												}
 										}
 																				
-										else if(levelsItens.Name == "SERVER_COMBINE")
+										else if(infoItem.Name == "SERVER_COMBINE")
 										{
-												server_combine = Convert.ToInt16(levelsItens.InnerText);
+												server_combine = Convert.ToInt16(infoItem.InnerText);
 												Debug.Log("server_combine: " + server_combine);	
 												ObscuredPrefs.SetInt("SERVER_COMBINE", server_combine);	
 										}									
-										else if(levelsItens.Name == "UNITY3D_ADS")
+										else if(infoItem.Name == "UNITY3D_ADS")
 										{
-												unity3d_ads = Convert.ToInt16(levelsItens.InnerText);
+												unity3d_ads = Convert.ToInt16(infoItem.InnerText);
 												Debug.Log("UNITY3D_ADS: " + unity3d_ads);		
 												ObscuredPrefs.SetInt("UNITY3D_ADS_FLAG", unity3d_ads);		
 										}										
-										else if(levelsItens.Name == "ADMOB_INTERTITIAL")
+										else if(infoItem.Name == "ADMOB_INTERTITIAL")
 										{
-												admob_institial = Convert.ToInt16(levelsItens.InnerText);
+												admob_institial = Convert.ToInt16(infoItem.InnerText);
 												Debug.Log("ADMOB_INTERTITIAL: " + admob_institial);		
 												ObscuredPrefs.SetInt("ADMOB_INTERTITIAL_FLAG", admob_institial);		
 										}										
-										else if(levelsItens.Name == "ADMOB_BANNER")
+										else if(infoItem.Name == "ADMOB_BANNER")
 										{
-												admob_banner = Convert.ToInt16(levelsItens.InnerText);
+												admob_banner = Convert.ToInt16(infoItem.InnerText);
 												Debug.Log("ADMOB_BANNER: " + admob_banner);		
 												ObscuredPrefs.SetInt("ADMOB_BANNER_FLAG", admob_banner);		
 										}
 										
-										else if(levelsItens.Name == "SERVER_PERFORMANCE")
+										else if(infoItem.Name == "SERVER_PERFORMANCE")
 										{
-												int SERVER_PERFORMANCE = Convert.ToInt16(levelsItens.InnerText);
+												int SERVER_PERFORMANCE = Convert.ToInt16(infoItem.InnerText);
 												Debug.Log("SERVER_PERFORMANCE: " + SERVER_PERFORMANCE);		
 												ObscuredPrefs.SetInt("SERVER_PERFORMANCE", SERVER_PERFORMANCE);		
 										}
-										else if(levelsItens.Name == "HACK_FREE_MAX_POINT")
+										else if(infoItem.Name == "HACK_FREE_MAX_POINT")
 										{
-												float HACK_FREE_MAX_POINT = Convert.ToInt64(levelsItens.InnerText);
+												float HACK_FREE_MAX_POINT = Convert.ToInt64(infoItem.InnerText);
 												Debug.Log("HACK_FREE_MAX_POINT: " + HACK_FREE_MAX_POINT);												
 												ObscuredPrefs.SetFloat("HACK_FREE_MAX_POINT", HACK_FREE_MAX_POINT);		
 										}										
-										else if(levelsItens.Name == "HACK_FREE_MAX_POINT_21")
+										else if(infoItem.Name == "HACK_FREE_MAX_POINT_21")
 										{
-												float HACK_FREE_MAX_POINT_21 = Convert.ToInt64(levelsItens.InnerText);
+												float HACK_FREE_MAX_POINT_21 = Convert.ToInt64(infoItem.InnerText);
 												Debug.Log("HACK_FREE_MAX_POINT_21: " + HACK_FREE_MAX_POINT_21);												
 												ObscuredPrefs.SetFloat("HACK_FREE_MAX_POINT_21", HACK_FREE_MAX_POINT_21);		
 										}																				
-										else if(levelsItens.Name == "HACK_FREE_MAX_POINT_41")
+										else if(infoItem.Name == "HACK_FREE_MAX_POINT_41")
 										{
-												float HACK_FREE_MAX_POINT_41 = Convert.ToInt64(levelsItens.InnerText);
+												float HACK_FREE_MAX_POINT_41 = Convert.ToInt64(infoItem.InnerText);
 												Debug.Log("HACK_FREE_MAX_POINT_41: " + HACK_FREE_MAX_POINT_41);												
 												ObscuredPrefs.SetFloat("HACK_FREE_MAX_POINT_41", HACK_FREE_MAX_POINT_41);		
 										}					
-										else if(levelsItens.Name == "HACK_FREE_MAX_POINT_71")
+										else if(infoItem.Name == "HACK_FREE_MAX_POINT_71")
 										{
-												float HACK_FREE_MAX_POINT_71 = Convert.ToInt64(levelsItens.InnerText);
+												float HACK_FREE_MAX_POINT_71 = Convert.ToInt64(infoItem.InnerText);
 												Debug.Log("HACK_FREE_MAX_POINT_71: " + HACK_FREE_MAX_POINT_71);												
 												ObscuredPrefs.SetFloat("HACK_FREE_MAX_POINT_71", HACK_FREE_MAX_POINT_71);		
 										}					
-										else if(levelsItens.Name == "HACK_PAY_MAX_POINT")
+										else if(infoItem.Name == "HACK_PAY_MAX_POINT")
 										{
-												float HACK_PAY_MAX_POINT = Convert.ToInt64(levelsItens.InnerText);
+												float HACK_PAY_MAX_POINT = Convert.ToInt64(infoItem.InnerText);
 												Debug.Log("HACK_PAY_MAX_POINT: " + HACK_PAY_MAX_POINT);												
 												ObscuredPrefs.SetFloat("HACK_PAY_MAX_POINT", HACK_PAY_MAX_POINT);		
 										}
